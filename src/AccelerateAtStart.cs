@@ -5,7 +5,7 @@ public class AccelerateAtStart : MonoBehaviour {
 	void Start () {
 		// Launches the character straight down at 15 units per second when this object starts.
 		Bibliotheque.bibliotheque ["character"].GetComponent<Rigidbody2D> ().velocity = new Vector2 (0, -15);
-		Bibliotheque.bibliotheque ["character"].GetComponent<Animator> ().SetBool ("Depart", true);
+		Bibliotheque.bibliotheque ["character"].GetComponent<CharacterControllerScript> ().anim.SetBool ("Depart", true);
 
 	}
 	

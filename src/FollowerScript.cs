@@ -316,9 +316,8 @@ public class FollowerScript : MonoBehaviour {
         nbColliding++;
 
         if(other.tag == "Caisse") {
-            // && binds tighter than ||, so this reads x > 3.5 OR (x < -3.5 AND y > 3.5) OR y <
-            // -3.5.
-            if(other.GetComponent<Rigidbody2D>().velocity.x > 3.5f || other.GetComponent<Rigidbody2D>().velocity.x < -3.5f && other.GetComponent<Rigidbody2D>().velocity.y > 3.5f || other.GetComponent<Rigidbody2D>().velocity.y < -3.5f) {
+            // A crate moving faster than 3.5 on either axis, in either direction, hurts Toutou.
+            if(other.GetComponent<Rigidbody2D>().velocity.x > 3.5f || other.GetComponent<Rigidbody2D>().velocity.x < -3.5f || other.GetComponent<Rigidbody2D>().velocity.y > 3.5f || other.GetComponent<Rigidbody2D>().velocity.y < -3.5f) {
                 if(!hurted) {
                     if(lifePoints > 1) {
                         HurtToutou();
@@ -333,8 +332,8 @@ public class FollowerScript : MonoBehaviour {
 
     void OnTriggerStay2D(Collider2D other) {
         if(other.tag == "Caisse") {
-            // Same grouping as the entry check, with a 0.75 threshold.
-            if(other.GetComponent<Rigidbody2D>().velocity.x > 0.75f || other.GetComponent<Rigidbody2D>().velocity.x < -0.75f && other.GetComponent<Rigidbody2D>().velocity.y > 0.75f || other.GetComponent<Rigidbody2D>().velocity.y < -0.75f) {
+            // Same test as the entry check, with a 0.75 threshold.
+            if(other.GetComponent<Rigidbody2D>().velocity.x > 0.75f || other.GetComponent<Rigidbody2D>().velocity.x < -0.75f || other.GetComponent<Rigidbody2D>().velocity.y > 0.75f || other.GetComponent<Rigidbody2D>().velocity.y < -0.75f) {
                 stillColliding = true;
             }
             else {

@@ -293,6 +293,8 @@ public class GameController : MonoBehaviour
         end = false;
         character = Instantiate(_character_prefab, _spawnPoint.transform.position, transform.rotation);
         character.name = "vridniX";
+        Bibliotheque.bibliotheque["character"] = character;
+        ChangeChara();
         SetCamera();
         character.transform.parent = GameObject.Find("Livings").transform;
         foreach(GameObject dialog in _dialogvridniX)

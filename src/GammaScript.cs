@@ -81,21 +81,21 @@ public class GammaScript : MonoBehaviour {
 
 		//cette partie là, on définit qui est quoi, une barbarie           MATHHHHHHHHHHHHHHHHH
 		_pointsCloseMovement[0] = new Vector2(1, 0);
-		_pointsCloseMovement[1] = new Vector2((Mathf.Sqrt(3))/2, 0);
+		_pointsCloseMovement[1] = new Vector2((Mathf.Sqrt(3))/2, 0.5f);
 		_pointsCloseMovement[2] = new Vector2((Mathf.Sqrt(2))/2, (Mathf.Sqrt(2))/2);
-		_pointsCloseMovement[3] = new Vector2(0, (Mathf.Sqrt(3)) / 2);
+		_pointsCloseMovement[3] = new Vector2(0.5f, (Mathf.Sqrt(3)) / 2);
 		_pointsCloseMovement[4] = new Vector2(0, 1);
-		_pointsCloseMovement[5] = new Vector2(0, (Mathf.Sqrt(3)) / 2);
+		_pointsCloseMovement[5] = new Vector2(-0.5f, (Mathf.Sqrt(3)) / 2);
 		_pointsCloseMovement[6] = new Vector2(-(Mathf.Sqrt(2)) / 2, (Mathf.Sqrt(2)) / 2);
-		_pointsCloseMovement[7] = new Vector2(-(Mathf.Sqrt(3)) / 2, 0);
+		_pointsCloseMovement[7] = new Vector2(-(Mathf.Sqrt(3)) / 2, 0.5f);
 		_pointsCloseMovement[8] = new Vector2(-1, 0);
-		_pointsCloseMovement[9] = new Vector2(-(Mathf.Sqrt(3)) / 2, 0);
+		_pointsCloseMovement[9] = new Vector2(-(Mathf.Sqrt(3)) / 2, -0.5f);
 		_pointsCloseMovement[10] = new Vector2(-(Mathf.Sqrt(2)) / 2, -(Mathf.Sqrt(2)) / 2);
-		_pointsCloseMovement[11] = new Vector2(0, -(Mathf.Sqrt(3)) / 2);
+		_pointsCloseMovement[11] = new Vector2(-0.5f, -(Mathf.Sqrt(3)) / 2);
 		_pointsCloseMovement[12] = new Vector2(0, -1);
-		_pointsCloseMovement[13] = new Vector2(0, -(Mathf.Sqrt(3)) / 2);
+		_pointsCloseMovement[13] = new Vector2(0.5f, -(Mathf.Sqrt(3)) / 2);
 		_pointsCloseMovement[14] = new Vector2((Mathf.Sqrt(2)) / 2, -(Mathf.Sqrt(2)) / 2);
-		_pointsCloseMovement[15]= new Vector2((Mathf.Sqrt(3)) / 2, 0);
+		_pointsCloseMovement[15]= new Vector2((Mathf.Sqrt(3)) / 2, -0.5f);
 		for(int i = 0; i < 16; i++) {
 			_pointsCloseMovement[i] *= _distance;
 		}

@@ -66,21 +66,21 @@ public class Machine4Head : MonoBehaviour {
 		// Sixteen offsets around the parent, each scaled by _distance below; with _distance 2,
 		// point 0 becomes (2, 0) and point 4 becomes (0, 2).
 		_pointsCloseMovement[0]  = new Vector2(1f, 0f);
-		_pointsCloseMovement[1]  = new Vector2(Mathf.Sqrt(3)/2, 0f);
+		_pointsCloseMovement[1]  = new Vector2(Mathf.Sqrt(3)/2, 0.5f);
 		_pointsCloseMovement[2]  = new Vector2(Mathf.Sqrt(2)/2, Mathf.Sqrt(2)/2);
-		_pointsCloseMovement[3]  = new Vector2(0f, Mathf.Sqrt(3)/2);
+		_pointsCloseMovement[3]  = new Vector2(0.5f, Mathf.Sqrt(3)/2);
 		_pointsCloseMovement[4]  = new Vector2(0f, 1f);
-		_pointsCloseMovement[5]  = new Vector2(0f, Mathf.Sqrt(3)/2);
+		_pointsCloseMovement[5]  = new Vector2(-0.5f, Mathf.Sqrt(3)/2);
 		_pointsCloseMovement[6]  = new Vector2(-Mathf.Sqrt(2)/2, Mathf.Sqrt(2)/2);
-		_pointsCloseMovement[7]  = new Vector2(-Mathf.Sqrt(3)/2, 0f);
+		_pointsCloseMovement[7]  = new Vector2(-Mathf.Sqrt(3)/2, 0.5f);
 		_pointsCloseMovement[8]  = new Vector2(-1f, 0f);
-		_pointsCloseMovement[9]  = new Vector2(-Mathf.Sqrt(3)/2, 0f);
+		_pointsCloseMovement[9]  = new Vector2(-Mathf.Sqrt(3)/2, -0.5f);
 		_pointsCloseMovement[10] = new Vector2(-Mathf.Sqrt(2)/2, -Mathf.Sqrt(2)/2);
-		_pointsCloseMovement[11] = new Vector2(0f, -Mathf.Sqrt(3)/2);
+		_pointsCloseMovement[11] = new Vector2(-0.5f, -Mathf.Sqrt(3)/2);
 		_pointsCloseMovement[12] = new Vector2(0f, -1f);
-		_pointsCloseMovement[13] = new Vector2(0f, -Mathf.Sqrt(3)/2);
+		_pointsCloseMovement[13] = new Vector2(0.5f, -Mathf.Sqrt(3)/2);
 		_pointsCloseMovement[14] = new Vector2(Mathf.Sqrt(2)/2, -Mathf.Sqrt(2)/2);
-		_pointsCloseMovement[15] = new Vector2(Mathf.Sqrt(3)/2, 0f);
+		_pointsCloseMovement[15] = new Vector2(Mathf.Sqrt(3)/2, -0.5f);
 
 		for (int i = 0; i < 16; i++) {
 			_pointsCloseMovement[i] = _pointsCloseMovement[i] * _distance;

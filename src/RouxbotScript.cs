@@ -201,9 +201,8 @@ public class RouxbotScript : EnemyScript
 
 					Destroy (GetComponentsInChildren<Transform>()[4].gameObject);
 					Destroy(this);
-					// DestroyIt is started on this script after Destroy(this), which takes effect
-					// at frame end.
-					StartCoroutine(DestroyIt());
+					// The robot object itself is removed 2 s later.
+					Destroy(gameObject, 2f);
 				}	
 			}
 		}
