@@ -1,0 +1,20 @@
+using UnityEngine;
+
+/// <summary>
+/// A dialogue's speakers: _noms[i] names the object _speakers[i].
+/// </summary>
+public class DialogManager : MonoBehaviour {
+
+	public string[] _noms;
+	public GameObject[] _speakers;
+
+	// Points every line of that speaker at the new object.
+	public void setTab (string speaker, GameObject obj) {
+		if (_noms == null || _speakers == null)
+			return;
+		for (int i = 0; i < _noms.Length && i < _speakers.Length; i++) {
+			if (_noms[i] == speaker)
+				_speakers[i] = obj;
+		}
+	}
+}

@@ -1,0 +1,4 @@
+using UnityEngine;
+
+public class Enemy1Script : MonoBehaviour {
+}

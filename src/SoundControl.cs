@@ -1,0 +1,55 @@
+using UnityEngine;
+
+/// <summary>
+/// Sound settings and the music playing, kept across scenes. The cinematic volumes are the ones
+/// in use; cutscenes change them, each level starts them again from the player's volumes.
+/// </summary>
+public class SoundControl : MonoBehaviour {
+
+	public static SoundControl control;
+
+	public string nameMusicPlaying = string.Empty;
+	public string nameMusicChambre = string.Empty;
+
+	// The player's volumes, held in the save record.
+	private SoundData data = new SoundData { volumeFX = 1f, volumeMusic = 1f };
+	private float volumeCinematicMusic = 1f;
+	private float volumeCinematicFX = 1f;
+
+	public float volumeMusic {
+		get { return data.volumeMusic; }
+		set { data.volumeMusic = value; }
+	}
+
+	public float volumeFX {
+		get { return data.volumeFX; }
+		set { data.volumeFX = value; }
+	}
+
+	void Awake () {
+		if (control == null) {
+			control = this;
+			DontDestroyOnLoad(gameObject);
+			volumeCinematicMusic = volumeMusic;
+			volumeCinematicFX = volumeFX;
+		} else if (control != this) {
+			Destroy(gameObject);
+		}
+	}
+
+	public void setVolumeCinematicMusic (float value) {
+		volumeCinematicMusic = value;
+	}
+
+	public void setVolumeCinematicFX (float value) {
+		volumeCinematicFX = value;
+	}
+
+	public float getVolumeCinematicMusic () {
+		return volumeCinematicMusic;
+	}
+
+	public float getVolumeCinematicFX () {
+		return volumeCinematicFX;
+	}
+}

@@ -1,0 +1,86 @@
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using System.Collections;
+
+/// <summary>
+/// Curtain between levels, kept across scenes: it covers the screen and loads the next level,
+/// then the new level reveals it again.
+/// </summary>
+public class TransitionJaugeScript : MonoBehaviour {
+
+	public static TransitionJaugeScript instance;
+
+	public CanvasGroup _jauge;
+	public float _durationIn = 0.75f;
+	public float _durationOut = 0.75f;
+
+	private bool goFadeIn = false;
+	private bool goFadeOut = false;
+
+	void Awake () {
+		if (instance == null) {
+			instance = this;
+			DontDestroyOnLoad(gameObject);
+			if (_jauge == null)
+				_jauge = GetComponent<CanvasGroup>();
+			if (_jauge == null)
+				_jauge = gameObject.AddComponent<CanvasGroup>();
+			_jauge.alpha = 0f;
+		} else if (instance != this) {
+			Destroy(gameObject);
+		}
+	}
+
+	// The new level starts covered; StartTransition then reveals it.
+	public static void GoFadeIn () {
+		if (instance == null)
+			return;
+		instance.goFadeIn = true;
+		instance._jauge.alpha = 1f;
+	}
+
+	// Reveals the level, run by the level's GameController. A fade-out stops it.
+	public static IEnumerator StartTransition () {
+		if (instance == null)
+			yield break;
+		TransitionJaugeScript jauge = instance;
+		while (jauge != null && jauge.goFadeIn && !jauge.goFadeOut && jauge._jauge.alpha > 0f) {
+			jauge._jauge.alpha = Mathf.Max(0f, jauge._jauge.alpha - Time.unscaledDeltaTime / jauge._durationIn);
+			yield return null;
+		}
+		if (jauge != null)
+			jauge.goFadeIn = false;
+	}
+
+	// Covers the screen, then loads sceneName.
+	public static void GoFadeOut (string sceneName) {
+		if (instance == null) {
+			SceneManager.LoadScene(sceneName);
+			return;
+		}
+		if (instance.goFadeOut)
+			return;
+		instance.goFadeOut = true;
+		instance.goFadeIn = false;
+		instance.StartCoroutine(instance.FadeOutAndLoad(sceneName));
+	}
+
+	IEnumerator FadeOutAndLoad (string sceneName) {
+		while (_jauge.alpha < 1f) {
+			_jauge.alpha = Mathf.Min(1f, _jauge.alpha + Time.unscaledDeltaTime / _durationOut);
+			yield return null;
+		}
+		SceneManager.LoadScene(sceneName);
+		// The flag drops once the new scene is in.
+		yield return null;
+		goFadeOut = false;
+	}
+
+	public bool GetGoFadeIn () {
+		return goFadeIn;
+	}
+
+	public bool GetGoFadeOut () {
+		return goFadeOut;
+	}
+}
