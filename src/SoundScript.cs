@@ -16,8 +16,6 @@ public class SoundScript : MonoBehaviour {
 
 	// Musics launched and not stopped since.
 	private List<string> musicsOn = new List<string>();
-	// When each one-shot sound started, to end it after its clip.
-	private Dictionary<string, float> startSounds = new Dictionary<string, float>();
 
 	// Musics to take over from the previous level, with their playing time.
 	private static Dictionary<string, float> musicsCarried = new Dictionary<string, float>();
@@ -51,21 +49,6 @@ public class SoundScript : MonoBehaviour {
 		musicsCarried.Clear();
 	}
 
-	void Update () {
-		// A one-shot sound ends after its clip, unscaled by the game's time.
-		List<string> ended = new List<string>();
-		foreach (KeyValuePair<string, float> sound in startSounds) {
-			AudioSource source = tabSounds[sound.Key];
-			if (source == null || !source.isPlaying || Time.unscaledTime - sound.Value >= source.clip.length / Mathf.Max(source.pitch, 0.01f)) {
-				if (source != null && source.isPlaying)
-					source.Stop();
-				ended.Add(sound.Key);
-			}
-		}
-		foreach (string name in ended)
-			startSounds.Remove(name);
-	}
-
 	void OnDestroy () {
 		// The musics still on go on in the next level.
 		musicsCarried.Clear();
@@ -91,15 +74,12 @@ public class SoundScript : MonoBehaviour {
 			source.PlayDelayed(delay);
 		else
 			source.Play();
-		if (!source.loop && source.clip != null && source.clip.length > 0f)
-			startSounds[name] = Time.unscaledTime + Mathf.Max(delay, 0f);
 	}
 
 	public void StopSound (string name, float fade = 0f) {
 		AudioSource source;
 		if (name == null || !tabSounds.TryGetValue(name, out source) || source == null)
 			return;
-		startSounds.Remove(name);
 		if (fade > 0f && source.isPlaying)
 			StartCoroutine(FadeOutSound(source, fade));
 		else

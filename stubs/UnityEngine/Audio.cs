@@ -19,7 +19,7 @@ namespace UnityEngine
 		}
 	}
 
-	// Time does not advance; Stop rewinds to 0, Pause keeps the position, and Play starts at `time`.
+	// The playing time advances with unscaled frame time; a clip that is not looped ends after its length.
 	public class AudioSource : Behaviour
 	{
 		public AudioClip clip;
@@ -28,27 +28,35 @@ namespace UnityEngine
 		public bool loop;
 		public bool mute;
 		public bool playOnAwake = true;
-		public float time;
 		public float spatialBlend;
 		public float panStereo;
 		bool playing;
 		bool paused;
+		float offset, startedAt;
 
 		// Stand-in only: what PlayOneShot received last, and how many times it ran.
 		public AudioClip lastOneShot;
 		public int oneShotCount;
 
-		public bool isPlaying { get { return playing && isActiveAndEnabled; } }
+		public float time
+		{
+			get { return playing ? offset + (Time.unscaledTime - startedAt) * pitch : offset; }
+			set { offset = value; startedAt = Time.unscaledTime; }
+		}
+
+		bool ended { get { return !loop && clip != null && clip.length > 0f && time >= clip.length; } }
+
+		public bool isPlaying { get { return playing && !ended && isActiveAndEnabled; } }
 
 		// Disabling the source stops it.
 		public override bool enabled { get { return base.enabled; } set { base.enabled = value; if (!value) { playing = false; paused = false; } } }
 
-		public void Play() { playing = true; paused = false; }
+		public void Play() { if (playing && ended) offset = 0f; else offset = time; startedAt = Time.unscaledTime; playing = true; paused = false; }
 		public void Play(ulong delay) { Play(); }
 		public void PlayDelayed(float delay) { Play(); }
-		public void Stop() { playing = false; paused = false; time = 0f; }
-		public void Pause() { if (playing) { playing = false; paused = true; } }
-		public void UnPause() { if (paused) { playing = true; paused = false; } }
+		public void Stop() { playing = false; paused = false; offset = 0f; }
+		public void Pause() { if (playing) { offset = time; playing = false; paused = true; } }
+		public void UnPause() { if (paused) { startedAt = Time.unscaledTime; playing = true; paused = false; } }
 		public void PlayOneShot(AudioClip clip) { PlayOneShot(clip, 1f); }
 		public void PlayOneShot(AudioClip clip, float volumeScale) { lastOneShot = clip; oneShotCount++; }
 	}
