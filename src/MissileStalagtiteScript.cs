@@ -2,8 +2,8 @@ using UnityEngine;
 
 /// <summary>
 /// World-4 stalactite missile. It flies straight in direction sens (1 down, 2 left, 3 up, 4 right:
-/// one step per clockwise quarter turn), is frozen while the level turns, kills the hero it
-/// touches and expires after 40 s.
+/// one step per clockwise quarter turn), is frozen while the level turns and kills the hero it
+/// touches.
 /// </summary>
 public class MissileStalagtiteScript : MonoBehaviour
 {
@@ -20,8 +20,6 @@ public class MissileStalagtiteScript : MonoBehaviour
 	{
 		gameController = Bibliotheque.bibliotheque["gameController"];
 		soundScript = Bibliotheque.bibliotheque["soundScript"].GetComponent<SoundScript>();
-		// Lifetime of 40 seconds, as the straight projectiles.
-		Destroy(gameObject, 40f);
 	}
 
 	void FixedUpdate()
