@@ -172,7 +172,7 @@ public static class Level
 		Box(s.exit, 1f, 1.6f, true);
 		Obj("Portail", s.exit, 24f, 0.2f).AddComponent<SpriteRenderer>();
 		s.exit.AddComponent<ExitController>();
-		s.livings = Obj("Livings");
+		s.livings = Obj("Livings", null, 0f, 0f, "Livings");
 		s.hero = Hero(0f, -0.1f, s.livings);
 		s.chara = s.hero.GetComponent<CharacterControllerScript>();
 		s.cinematic = Obj("cinematicScripts");

@@ -40,4 +40,23 @@ public abstract class Kit : IDisposable
 		Transform t = SoundScript.instance.transform.Find(sound);
 		return t != null && t.GetComponent<AudioSource>().isPlaying;
 	}
+
+	// Turns a built scene's hero into the flashback hero (CharacterSecondScript, with an fxFly, a mouth sprite, no CrushDetect).
+	protected static CharacterSecondScript Flashback(Level.Scene x)
+	{
+		UnityEngine.Object.DestroyImmediate(x.chara);
+		UnityEngine.Object.DestroyImmediate(x.hero.GetComponentInChildren<CrushDetect>());
+		x.hero.GetComponentsInChildren<Transform>()[1].gameObject.AddComponent<SpriteRenderer>();
+		x.gc.flashback = true;
+		CharacterSecondScript second = x.hero.AddComponent<CharacterSecondScript>();
+		second.controlOK = true;
+		second.groundRadius = 0.1f;
+		second.whatIsGround = 1 << Level.GroundLayer;
+		second.whatIsWall = 1 << Level.WallLayer;
+		second.lengthRay = 0.3f;
+		second.waitEnd = 0.02f;
+		second.fxFly = Level.Obj("FxFly");
+		second.fxFly.AddComponent<ParticleSystem>();
+		return second;
+	}
 }
