@@ -24,6 +24,7 @@ namespace UnityEngine
 			SceneManager.pending = null;
 			SceneLoaded = null;
 			Physics2D.ResetInternal();
+			Random.InitState(0);
 		}
 
 		public static void RegisterScene(string name, Action build) { scenes[name] = build; }
