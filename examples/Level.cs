@@ -176,6 +176,9 @@ public static class Level
 		s.hero = Hero(0f, -0.1f, s.livings);
 		s.chara = s.hero.GetComponent<CharacterControllerScript>();
 		s.cinematic = Obj("cinematicScripts");
+		GameObject portal = Obj("Portail");
+		portal.AddComponent<SpriteRenderer>();
+		Host.RegisterResource("Prefabs/Interactive Objects/new sortie", portal);
 
 		s.gameController = Obj("GameController", null, 0f, 0f, "GameController");
 		s.gc = s.gameController.AddComponent<GameController>();
@@ -192,12 +195,13 @@ public static class Level
 		return s;
 	}
 
-	// Registers the level under its name and the next ones, loads it and returns it.
+	// Registers the level under its name, the next one and the bedroom, loads it and returns it.
 	public static Scene Load(string name, int numMonde = 1, int numLevel = 2, Action<Scene> extra = null)
 	{
 		Action build = () => Build(numMonde, numLevel, extra);
 		Host.RegisterScene(name, build);
 		Host.RegisterScene("level" + numMonde + "_" + (numLevel + 1), () => Build(numMonde, numLevel + 1, extra));
+		Host.RegisterScene("chambre", () => Build(numMonde, numLevel, extra));
 		Host.LoadScene(name);
 		return current;
 	}

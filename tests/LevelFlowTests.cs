@@ -308,21 +308,10 @@ public class LevelFlowTests : Kit
 
 	// ---- J7 Escape ----
 
-	void OpenWithPortal()
-	{
-		Host.RegisterScene("chambre", () => Level.Build());
-		Open(extra: x =>
-		{
-			GameObject portal = Level.Obj("Portail");
-			portal.AddComponent<SpriteRenderer>();
-			Host.RegisterResource("Prefabs/Interactive Objects/new sortie", portal);
-		});
-	}
-
 	[Fact]
 	public void EscapeOpensAPortalOnTheHeroAndReturnsToTheBedroom()
 	{
-		OpenWithPortal();
+		Open();
 		SoundScript.instance.LaunchMusic("Level", 0f);
 		SoundScript.instance.PlaySound("running");
 		Host.Tap(KeyCode.Escape);
@@ -349,12 +338,7 @@ public class LevelFlowTests : Kit
 	[Fact]
 	public void EscapeIsIgnoredDuringTheGaugeFadeInOrWithoutControl()
 	{
-		Host.RegisterScene("chambre", () => Level.Build());
-		Open(frames: 2, extra: x =>
-		{
-			GameObject portal = Level.Obj("Portail");
-			Host.RegisterResource("Prefabs/Interactive Objects/new sortie", portal);
-		});
+		Open(frames: 2);
 		Assert.True(Jauge.GetGoFadeIn());
 		Host.Tap(KeyCode.Escape);
 		Host.Run(50);
@@ -376,7 +360,7 @@ public class LevelFlowTests : Kit
 	[Fact]
 	public void ADeathWhileTheFadeOutRunsDoesNotReloadTheLevel()
 	{
-		OpenWithPortal();
+		Open();
 		Host.Tap(KeyCode.Escape);
 		Host.RunSeconds(1.1f);
 		Assert.True(Jauge.GetGoFadeOut());

@@ -40,9 +40,6 @@ public sealed class ScoresServer : IDisposable
 	/// <summary>"http://127.0.0.1:port/" once started.</summary>
 	public string BaseUrl { get; private set; }
 
-	/// <summary>When true every page answers 500 (to try the client's error paths).</summary>
-	public volatile bool Failing;
-
 	// The values for HSController's four URL fields (each ends with '?', as the client expects).
 	public string AddScoreURL { get { return BaseUrl + "php/addscore.php?"; } }
 	public string HighscoreURL { get { return BaseUrl + "php/display.php?"; } }
@@ -95,19 +92,6 @@ public sealed class ScoresServer : IDisposable
 		lock (gate) return requests.ToArray();
 	}
 
-	/// <summary>The entries of a table ("scores_lvl1"…), as the lines the pages give, best first.</summary>
-	public string[] Entries(string table)
-	{
-		lock (gate)
-		{
-			List<Entry> list;
-			if (!tables.TryGetValue(table, out list)) return new string[0];
-			var lines = new string[list.Count];
-			for (int i = 0; i < list.Count; i++) lines[i] = Line(list, i);
-			return lines;
-		}
-	}
-
 	static int FreePort()
 	{
 		var t = new TcpListener(IPAddress.Loopback, 0);
@@ -143,8 +127,7 @@ public sealed class ScoresServer : IDisposable
 		q.TryGetValue("table", out table);
 		q.TryGetValue("id_player", out id);
 
-		if (Failing) { status = 500; body = "server failing"; }
-		else if (page != "addscore.php" && page != "display.php" && page != "surroundingRank.php" && page != "grabRank.php")
+		if (page != "addscore.php" && page != "display.php" && page != "surroundingRank.php" && page != "grabRank.php")
 		{ status = 404; body = "no page " + page; }
 		else if (string.IsNullOrEmpty(table)) { status = 400; body = "missing table"; }
 		else if (page != "display.php" && string.IsNullOrEmpty(id)) { status = 400; body = "missing id_player"; }
