@@ -10,10 +10,8 @@ public class CameraShake : MonoBehaviour {
 	private GameObject shaken;
 	private Vector3 lastOffset = Vector3.zero;
 
-	// suite, pause, numCutscene and continuous are cutscene options no caller uses.
+	// suite, pause, numCutscene and continuous are only ever passed as their defaults and are unused here.
 	public void Shake (GameObject target, float decay, float intensity, bool suite = false, float pause = 0f, int numCutscene = 0, bool continuous = false) {
-		if (target == null)
-			return;
 		StopShake();
 		shaken = target;
 		shaking = StartCoroutine(Shaking(target, decay, intensity));

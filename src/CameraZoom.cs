@@ -8,10 +8,8 @@ public class CameraZoom : MonoBehaviour {
 
 	private Coroutine zooming;
 
-	// numCutscene is a cutscene option no caller uses.
+	// numCutscene is always passed as 0 and is unused here.
 	public void Zoom (GameObject cam, float distance, float duration, int numCutscene, bool zoom) {
-		if (cam == null || cam.GetComponent<Camera>() == null)
-			return;
 		if (zooming != null)
 			StopCoroutine(zooming);
 		zooming = StartCoroutine(Zooming(cam.GetComponent<Camera>(), distance, duration, zoom));

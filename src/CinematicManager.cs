@@ -33,11 +33,6 @@ public class CinematicManager : MonoBehaviour {
 			yield return new WaitForSeconds(pause);
 		}
 
-		// A manager removed meanwhile runs nothing more.
-		if(this == null) {
-			yield break;
-		}
-
 		NextAction();
 	}
 

@@ -43,17 +43,10 @@ public class DataControl : MonoBehaviour {
 	void Load () {
 		if (!File.Exists(SavePath))
 			return;
-		try {
-			SaveData data = JsonSerializer.Deserialize<SaveData>(File.ReadAllText(SavePath));
-			if (data == null)
-				return;
-			nomLevel = data.nomLevel ?? string.Empty;
-			phase = data.phase;
-			if (!string.IsNullOrEmpty(data.languageCode))
-				languageCode = data.languageCode;
-			nbDeath = data.nbDeath;
-		} catch (JsonException) {
-			// A damaged save is ignored; the next Save writes a good one.
-		}
+		SaveData data = JsonSerializer.Deserialize<SaveData>(File.ReadAllText(SavePath));
+		nomLevel = data.nomLevel;
+		phase = data.phase;
+		languageCode = data.languageCode;
+		nbDeath = data.nbDeath;
 	}
 }

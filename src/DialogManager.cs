@@ -10,9 +10,7 @@ public class DialogManager : MonoBehaviour {
 
 	// Points every line of that speaker at the new object.
 	public void setTab (string speaker, GameObject obj) {
-		if (_noms == null || _speakers == null)
-			return;
-		for (int i = 0; i < _noms.Length && i < _speakers.Length; i++) {
+		for (int i = 0; i < _noms.Length; i++) {
 			if (_noms[i] == speaker)
 				_speakers[i] = obj;
 		}

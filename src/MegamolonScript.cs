@@ -151,11 +151,6 @@ public class MegamolonScript : EnemyScript
 		immobile = false;
 	}
 
-	public bool getImmobile()
-	{
-		return immobile;
-	}
-
 	public void setImmobile(bool value)
 	{
 		immobile = value;

@@ -11,7 +11,6 @@ public class QuestionController : MonoBehaviour {
 	public Canvas _canvasQuestion;
 
 	private int _nbQuestions;
-	private int _numQuestion;		// question on the board, 0 when none
 
 	public int GetNbQuestions () {
 		return _nbQuestions;
@@ -19,13 +18,11 @@ public class QuestionController : MonoBehaviour {
 
 	public void DisplayQuestion (int numQuestion) {
 		_nbQuestions++;
-		_numQuestion = numQuestion;
 		_canvasQuestion.GetComponentInChildren<Text>().text = LanguageManager.Instance.GetTextValue("brain_" + numQuestion.ToString() + "_question");
 		_canvasQuestion.enabled = true;
 	}
 
 	public void CleanQuestion () {
-		_numQuestion = 0;
 		_canvasQuestion.GetComponentInChildren<Text>().text = string.Empty;
 		_canvasQuestion.enabled = false;
 	}

@@ -8,7 +8,6 @@ public class SmoothCamera2D : MonoBehaviour {
 	public bool activeScroll = true;
 	public Transform target;
 	public float dampTime = 0.15f;
-	public Vector2 offset = Vector2.zero;
 
 	void Start () {
 		if (target == null)
@@ -27,7 +26,7 @@ public class SmoothCamera2D : MonoBehaviour {
 	void LateUpdate () {
 		if (!activeScroll || target == null)
 			return;
-		Vector3 goal = new Vector3(target.position.x + offset.x, target.position.y + offset.y, transform.position.z);
+		Vector3 goal = new Vector3(target.position.x, target.position.y, transform.position.z);
 		// Closes a fixed share of the gap per second, whatever the frame time.
 		float t = dampTime > 0f ? 1f - Mathf.Exp(-Time.deltaTime / dampTime) : 1f;
 		transform.position = Vector3.Lerp(transform.position, goal, t);

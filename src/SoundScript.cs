@@ -153,18 +153,13 @@ public class SoundScript : MonoBehaviour {
 		return false;
 	}
 
-	// Applies the current volumes to what is playing: 0 the musics, any other value the sounds.
+	// Applies the current music volume to the musics playing (type 0, the musics).
 	public void UpdateVolume (int type) {
 		if (type == 0) {
 			foreach (string name in musicsOn) {
 				GameObject music = tabMusics[name];
 				if (music != null && music.GetComponent<AudioSource>().isPlaying)
 					music.GetComponent<SoundFile>().FadeIn(0f, VolumeMusic());
-			}
-		} else {
-			foreach (AudioSource source in tabSounds.Values) {
-				if (source != null && source.isPlaying)
-					source.volume = VolumeFX();
 			}
 		}
 	}

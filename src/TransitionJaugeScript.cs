@@ -23,8 +23,6 @@ public class TransitionJaugeScript : MonoBehaviour {
 			DontDestroyOnLoad(gameObject);
 			if (_jauge == null)
 				_jauge = GetComponent<CanvasGroup>();
-			if (_jauge == null)
-				_jauge = gameObject.AddComponent<CanvasGroup>();
 			_jauge.alpha = 0f;
 		} else if (instance != this) {
 			Destroy(gameObject);
@@ -33,16 +31,12 @@ public class TransitionJaugeScript : MonoBehaviour {
 
 	// The new level starts covered; StartTransition then reveals it.
 	public static void GoFadeIn () {
-		if (instance == null)
-			return;
 		instance.goFadeIn = true;
 		instance._jauge.alpha = 1f;
 	}
 
 	// Reveals the level, run by the level's GameController. A fade-out stops it.
 	public static IEnumerator StartTransition () {
-		if (instance == null)
-			yield break;
 		TransitionJaugeScript jauge = instance;
 		while (jauge != null && jauge.goFadeIn && !jauge.goFadeOut && jauge._jauge.alpha > 0f) {
 			jauge._jauge.alpha = Mathf.Max(0f, jauge._jauge.alpha - Time.unscaledDeltaTime / jauge._durationIn);
@@ -54,10 +48,6 @@ public class TransitionJaugeScript : MonoBehaviour {
 
 	// Covers the screen, then loads sceneName.
 	public static void GoFadeOut (string sceneName) {
-		if (instance == null) {
-			SceneManager.LoadScene(sceneName);
-			return;
-		}
 		if (instance.goFadeOut)
 			return;
 		instance.goFadeOut = true;
