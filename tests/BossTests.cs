@@ -25,9 +25,9 @@ public class BossTests : Kit
 	static Animator Anim(GameObject go) { return go.GetComponentsInChildren<Transform>()[go.GetComponentsInChildren<Transform>().Length - 1].GetComponent<Animator>(); }
 
 	// Loads the level with the objects the test adds and extra sounds, registry keys and musics.
-	static Level.Scene Load(Action<Level.Scene> extra, string[] sounds = null, string[] musics = null, string scene = "level1_2")
+	static Level.Scene Load(Action<Level.Scene> extra, string[] sounds = null, string[] musics = null, string scene = "level1_2", int monde = 1)
 	{
-		return Level.Load(scene, extra: s =>
+		return Level.Load(scene, monde, extra: s =>
 		{
 			foreach (string n in sounds ?? new string[0])
 				Level.Obj(n, s.sound).AddComponent<AudioSource>().clip = AudioClip.Create(n, 44100, 1, 44100, false);
@@ -60,7 +60,7 @@ public class BossTests : Kit
 	class Machine
 	{
 		public MachineScript m;
-		public GameObject detect, leg, kill, leg0, startCS, head, damage;
+		public GameObject detect, leg, kill, leg0, startCS, head, damage, sol;
 		public Machine4Head h;
 	}
 
@@ -98,6 +98,9 @@ public class BossTests : Kit
 			Machine0Leg l0 = k.leg0.AddComponent<Machine0Leg>();
 			l0._startCS = k.startCS;
 			l0._leftLeg = k.leg;
+			k.sol = O("DetectSol", states[1], 13f, 0.5f, 1f, 1f);
+			k.sol.AddComponent<SpriteRenderer>();
+			k.sol.AddComponent<Machine2DetectSol>()._startCS = k.startCS;
 			GameObject middle = O("MiddleLeg", g, 10f, -0.3f);
 			middle.AddComponent<PolygonCollider2D>().enabled = false;
 
@@ -191,6 +194,40 @@ public class BossTests : Kit
 	}
 
 	[Fact]
+	public void TwoDashesOnTheFallenMachineThenTheSwitchMakeItChargeFasterUntilTheWall()
+	{
+		Machine k = BuildMachine(1);
+		Level.Scene s = Level.current;
+		Rigidbody2D rb = k.m.GetComponent<Rigidbody2D>();
+		k.m.GetComponent<PolygonCollider2D>().enabled = true;
+		k.m.whatIsWall = 1 << Level.WallLayer;
+		Level.Solid("Mur", null, 5f, 0.5f, 1f, 2f, Level.WallLayer);
+		DashInto(s, k.sol);
+		DashInto(s, k.sol);
+		Assert.Equal(-1, k.m._state);
+		MoveTo(s.hero, 0f, -0.1f, 2);
+		Host.RunSeconds(1f);
+		Assert.True(k.m._statesObjects[2].activeSelf);
+		Assert.Equal(RigidbodyType2D.Dynamic, rb.bodyType);
+		Assert.False(k.startCS.activeSelf);
+		Host.RunSeconds(1f);
+		Assert.True(k.startCS.activeSelf);
+		SwitchController.TurnSwitch("changeStateMachine", true);
+		Host.Step();
+		Assert.Equal(2, k.m._state);
+		Assert.Equal(0, k.m.gameObject.layer);
+		float v = rb.velocity.x;
+		int grew = 0;
+		for (int i = 0; i < 40; i++, v = rb.velocity.x)
+		{
+			Host.Step();
+			if (rb.velocity.x == v - 1f) grew++;
+		}
+		Assert.InRange(grew, 15, 20);
+		Assert.InRange(k.m.transform.position.x, 5.9f, 7.3f);
+	}
+
+	[Fact]
 	public void InStateThreeTheHeadWandersFiresAndTwoDashesEndIt()
 	{
 		Machine k = BuildMachine(3);
@@ -251,6 +288,26 @@ public class BossTests : Kit
 		Vector2 v = c.GetComponent<Rigidbody2D>().velocity;
 		Assert.True(v.x < 0f && v.y < 0f);
 		Assert.True(RunUntil(() => Dead(s), 200));
+	}
+
+	[Fact]
+	public void AHeartInsideACibleCoeurStopsSteeringAndAWallDestroysIt()
+	{
+		Machine k = BuildMachine(3, true);
+		Level.Box(k.m._target, 4f, 4f, true);
+		k.m._target.AddComponent<CibleCoeur>();
+		Assert.True(RunUntil(() => GameObject.Find("Coeur(Clone)") != null, 800));
+		GameObject c = GameObject.Find("Coeur(Clone)");
+		Assert.True(RunUntil(() => c.GetComponent<Collider2D>().enabled, 150));
+		Host.Run(2);
+		Vector2 v = c.GetComponent<Rigidbody2D>().velocity;
+		Assert.True(v.x < 0f);
+		MoveTo(Level.current.hero, -17f, 0.1f, 3);
+		Assert.Equal(v, c.GetComponent<Rigidbody2D>().velocity);
+		Level.Solid("Mur", null, c.transform.position.x, c.transform.position.y, 1f, 1f, Level.WallLayer);
+		Host.Run(2);
+		Assert.True(c == null);
+		Assert.False(Level.current.gc.getCharaIsDead());
 	}
 
 	// ---- the Brain ----
@@ -452,16 +509,7 @@ public class BossTests : Kit
 		AlphaScript a = null;
 		Level.Scene s = Load(sc =>
 		{
-			GameObject t = Trog("Alpha", Level.Obj("Trogogluxes"), 5f, 0f);
-			a = t.AddComponent<AlphaScript>();
-			a.sens = 1;
-			a.maxSpeed = 2f;
-			a.speedMissile = 5;
-			a.lifepoints = 2;
-			a.groundCheck = t.transform.GetChild(0);
-			a.whatIsGround = 1 << Level.GroundLayer;
-			a.whatIsWall = 1 << Level.WallLayer;
-			Confine(sc, -7f, 12f);
+			a = Alpha(sc);
 			Wall("MurA", 14f, 4f, 3f);
 			Wall("MurB", 19f, 4f, 3f);
 		});
@@ -502,6 +550,31 @@ public class BossTests : Kit
 		Assert.True(alpha == null);
 	}
 
+	static AlphaScript Alpha(Level.Scene s)
+	{
+		GameObject t = Trog("Alpha", Level.Obj("Trogogluxes"), 5f, 0f);
+		AlphaScript a = t.AddComponent<AlphaScript>();
+		a.sens = 1;
+		a.maxSpeed = 2f;
+		a.speedMissile = 5;
+		a.lifepoints = 2;
+		a.groundCheck = t.transform.GetChild(0);
+		a.whatIsGround = 1 << Level.GroundLayer;
+		a.whatIsWall = 1 << Level.WallLayer;
+		Confine(s, -7f, 12f);
+		return a;
+	}
+
+	[Fact]
+	public void AlphaKillsAHeroThatIsNotInvincible()
+	{
+		AlphaScript a = null;
+		Level.Scene s = Load(sc => a = Alpha(sc));
+		Host.Run(3);
+		Beside(s, a.gameObject);
+		Assert.True(Dead(s));
+	}
+
 	[Fact]
 	public void BetaPatrolsFlipsGravityDashesIntoWallsUntilStunnedAndKills()
 	{
@@ -530,6 +603,36 @@ public class BossTests : Kit
 		Assert.Equal(0f, dash.maxSpeed);
 		MoveTo(s.hero, dash.transform.position.x, dash.transform.position.y, 1);
 		Assert.True(Dead(s));
+	}
+
+	[Fact]
+	public void AStunnedBetaLandingOnWallsAfterALevelTurnLosesALifePoint()
+	{
+		BetaScript b = null;
+		GameObject ball = null;
+		Level.Scene s = Load(sc =>
+		{
+			b = Beta(Trog("Beta", Level.Obj("Trogogluxes"), 6f, 0f));
+			b.lifepoints = 2;
+			Level.Solid("MurBeta", null, 3.5f, 0.5f, 1f, 2f, Level.WallLayer);
+			GameObject r = Level.Obj("RotationController");
+			r.AddComponent<RotationController>().prefabCaillou = Level.Obj("Caillou");
+			Host.RegisterResource("Prefabs/FX/sphereRot_ramassage", Level.Obj("Explosion"));
+			sc.bibliotheque._keys = new List<string>(sc.bibliotheque._keys) { "rotationController", "cythoteks", "enemy2" }.ToArray();
+			sc.bibliotheque._objets = new List<GameObject>(sc.bibliotheque._objets) { r, Level.Obj("Cythoteks"), null }.ToArray();
+			ball = O("Boule", Level.Obj("Rotations", sc.level), 40f, 10f, 0.5f, 0.5f);
+			ball.AddComponent<SpriteRenderer>();
+			ball.AddComponent<RotationBall>().sens = 1;
+			sc.death.SetActive(false);
+		}, scene: "level3_2", monde: 3);
+		Host.Run(2);
+		O("CibleShot", null, 12f, -0.25f, 0.5f, 0.5f).layer = 20;
+		Assert.True(RunUntil(() => b.anim.GetInteger("SpeedState") == 0, 300));
+		MoveTo(ball, s.hero.transform.position.x, s.hero.transform.position.y, 1);
+		Assert.True(RunUntil(() => !GameController.rotationNow, 60));
+		Wall("Sol", b.transform.position.x, b.transform.position.y - 1.5f, 1f);
+		Assert.True(RunUntil(() => b.anim.GetBool("Damage"), 100));
+		Assert.Equal(1, b.anim.GetInteger("Lifepoints"));
 	}
 
 	static BetaScript Beta(GameObject t)

@@ -268,6 +268,14 @@ public class CutsceneTests : Kit
 		move.animationMiddle();
 		Assert.Equal(-1, clip.GetComponent<Animator>().GetInteger("NumAnimScenario"));
 
+		GameObject gamma = Level.Obj("Gamma", null, 0, 8);
+		Animator gammaAnim = Level.Obj("Visuel", gamma, 0, 8).AddComponent<Animator>();
+		gamma.AddComponent<GammaScript>()._pointsLongMovement = new GameObject[0];
+		Host.Step();
+		gammaAnim.SetBool("Spawning", true);
+		gammaAnim.gameObject.AddComponent<VisuelPersoFunctions>().StopSpawning();
+		Assert.False(gammaAnim.GetBool("Spawning"));
+
 		GameObject walker = Body("Marcheur", 15, 5);
 		Transform foot = Level.Obj("Pied", walker, 15, 4.5f).transform;
 		Animator walkAnim = Level.Obj("Visuel", walker, 15, 5).AddComponent<Animator>();

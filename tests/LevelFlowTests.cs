@@ -545,6 +545,27 @@ public class LevelFlowTests : Kit
 		boss._moveOK = true;
 		MoveTo(brain, 3f, 0f);
 		Assert.False(boss._moveOK);
+
+		GameObject garde = Level.Obj("Garde", null, 30f, 5f);
+		garde.AddComponent<Rigidbody2D>().gravityScale = 0f;
+		GameObject cythotek = Level.Obj("Cythotek", garde, 30f, 5f, "Cythotek");
+		Level.Box(cythotek, 0.5f, 0.5f, true);
+		GardeMobile g = garde.AddComponent<GardeMobile>();
+		g.enabled = false;
+		g.anim = cythotek.AddComponent<Animator>();
+		g.sens = 1;
+		g.maxSpeed = 2f;
+		Zone<TriggerStopScript>(40f, 5f).GetComponent<TriggerStopScript>()._restart = true;
+		MoveTo(garde, 40f, 5f, 1);
+		Assert.True(g.getImmobile());
+		Host.RunSeconds(0.9f);
+		Assert.True(g.getImmobile() && g.sens == 1);
+		Host.RunSeconds(0.2f);
+		Assert.False(g.getImmobile());
+		Assert.True(g.anim.GetBool("Depart"));
+		Assert.Equal(-1, g.sens);
+		Assert.Equal(2f, g.maxSpeed);
+		Assert.Equal(-1f, garde.transform.localScale.x);
 	}
 
 	[Fact]
