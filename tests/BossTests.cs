@@ -7,21 +7,6 @@ public class BossTests : Kit
 {
 	const int Hero = 1 << Level.HeroLayer;
 
-	static GameObject O(string name, GameObject parent, float x, float y, float w = 0f, float h = 0f, bool trigger = true)
-	{
-		GameObject go = Level.Obj(name, parent, x, y);
-		if (w > 0f) Level.Box(go, w, h, trigger);
-		return go;
-	}
-
-	static Rigidbody2D Body(GameObject go, RigidbodyType2D type = RigidbodyType2D.Dynamic, float gravity = 1f)
-	{
-		Rigidbody2D rb = go.AddComponent<Rigidbody2D>();
-		rb.bodyType = type;
-		rb.gravityScale = gravity;
-		return rb;
-	}
-
 	static Animator Anim(GameObject go) { return go.GetComponentsInChildren<Transform>()[go.GetComponentsInChildren<Transform>().Length - 1].GetComponent<Animator>(); }
 
 	// Loads the level with the objects the test adds and extra sounds, registry keys and musics.

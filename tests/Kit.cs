@@ -59,4 +59,20 @@ public abstract class Kit : IDisposable
 		second.fxFly.AddComponent<ParticleSystem>();
 		return second;
 	}
+
+	// An object with a box collider (a trigger unless told otherwise) when a size is given.
+	protected static GameObject O(string name, GameObject parent, float x, float y, float w = 0f, float h = 0f, bool trigger = true)
+	{
+		GameObject go = Level.Obj(name, parent, x, y);
+		if (w > 0f) Level.Box(go, w, h, trigger);
+		return go;
+	}
+
+	protected static Rigidbody2D Body(GameObject go, RigidbodyType2D type = RigidbodyType2D.Dynamic, float gravity = 1f)
+	{
+		Rigidbody2D rb = go.AddComponent<Rigidbody2D>();
+		rb.bodyType = type;
+		rb.gravityScale = gravity;
+		return rb;
+	}
 }

@@ -6,21 +6,6 @@ using Xunit;
 
 public class ObjectTests : Kit
 {
-	static GameObject O(string name, GameObject parent, float x, float y, float w = 0f, float h = 0f, bool trigger = true)
-	{
-		GameObject go = Level.Obj(name, parent, x, y);
-		if (w > 0f) Level.Box(go, w, h, trigger);
-		return go;
-	}
-
-	static Rigidbody2D Body(GameObject go, RigidbodyType2D type = RigidbodyType2D.Dynamic, float gravity = 1f)
-	{
-		Rigidbody2D rb = go.AddComponent<Rigidbody2D>();
-		rb.bodyType = type;
-		rb.gravityScale = gravity;
-		return rb;
-	}
-
 	static Level.Scene Load(Action<Level.Scene> extra)
 	{
 		Level.Scene s = Level.Load("level1_2", extra: extra);
