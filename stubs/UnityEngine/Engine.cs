@@ -14,7 +14,6 @@ namespace UnityEngine
 		static Dictionary<Type, FieldInfo[]> fields = new Dictionary<Type, FieldInfo[]>();
 		internal static int buildDepth, immediate;
 		internal static bool inFrame;
-		internal static List<Exception> errors = new List<Exception>();
 
 		// Awake waits while the host builds, and for objects the host makes outside a frame (until Build ends or the next Step).
 		static bool Deferring { get { return buildDepth > 0 || (!inFrame && immediate == 0); } }
@@ -37,7 +36,6 @@ namespace UnityEngine
 			}
 			objects.Clear();
 			pendingDestroy.Clear();
-			errors.Clear();
 			buildDepth = immediate = 0;
 			inFrame = false;
 		}
@@ -63,7 +61,6 @@ namespace UnityEngine
 		internal static void Report(Exception e, Object where, string what)
 		{
 			if (e is TargetInvocationException && e.InnerException != null) e = e.InnerException;
-			errors.Add(e);
 			string owner = ReferenceEquals(where, null) ? "" : where.GetType().Name + " on '" + where.name + "'";
 			Console.WriteLine("Exception in " + owner + " (" + what + "): " + e.GetType().Name + ": " + e.Message);
 			foreach (string line in (e.StackTrace ?? "").Split('\n'))
