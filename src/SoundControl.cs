@@ -11,20 +11,11 @@ public class SoundControl : MonoBehaviour {
 	public string nameMusicPlaying = string.Empty;
 	public string nameMusicChambre = string.Empty;
 
-	// The player's volumes, held in the save record.
-	private SoundData data = new SoundData { volumeFX = 1f, volumeMusic = 1f };
+	// The player's volumes.
+	public float volumeMusic = 1f;
+	public float volumeFX = 1f;
 	private float volumeCinematicMusic = 1f;
 	private float volumeCinematicFX = 1f;
-
-	public float volumeMusic {
-		get { return data.volumeMusic; }
-		set { data.volumeMusic = value; }
-	}
-
-	public float volumeFX {
-		get { return data.volumeFX; }
-		set { data.volumeFX = value; }
-	}
 
 	void Awake () {
 		if (control == null) {
