@@ -97,12 +97,13 @@ public static class Level
 
 	// The hero "vridniX": the children its scripts index. T[1] mouth, GetChild(1) ground check,
 	// T[7] the light put out by Escape, T[last-2] body1, T[last-1] body2, T[last] the body's Animator.
+	// Its first collider is 0.4 wide: the in-air wall rays start at 0.4 of that width from the centre.
 	public static GameObject Hero(float x, float y, GameObject parent = null)
 	{
 		GameObject hero = Obj("vridniX", parent, x, y, "Player", HeroLayer);
 		Rigidbody2D body = hero.AddComponent<Rigidbody2D>();
 		body.constraints = RigidbodyConstraints2D.FreezeRotation;
-		Box(hero, 0.6f, 1.2f);
+		Box(hero, 0.4f, 1.2f);
 		Box(hero, 0.6f, 1.2f, true);
 		Obj("Bouche", hero, x, y + 0.2f).AddComponent<Animator>();
 		Obj("GroundCheck", hero, x, y - 0.62f);

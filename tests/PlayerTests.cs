@@ -42,6 +42,24 @@ public class PlayerTests : Kit
 	}
 
 	[Fact]
+	public void JumpKeyOnTheLevelsWallInTheAirWallJumpsAway()
+	{
+		Open();
+		s.hero.transform.position = new Vector3(-17f, 0.1f, 0f);
+		Host.Tap(KeyCode.LeftArrow);
+		Jump(1);
+		Assert.True(RunUntil(() => Anim.GetBool("Wall"), 60));
+		Assert.False(s.chara.getIsGrounded());
+		SoundScript.instance.StopSound("jump", 0f);
+		Jump(1);
+		Assert.True(Anim.GetBool("WallJump"));
+		Assert.True(Playing("jump"));
+		Assert.Equal(1f, s.hero.transform.localScale.x);
+		Host.Run(5);
+		Assert.True(Rb.velocity.x > 4f && Rb.velocity.y > 8f && s.hero.transform.position.x > -19.5f);
+	}
+
+	[Fact]
 	public void LeftKeyInTheAirBackdashesWithFiveGhostsForSixteenSteps()
 	{
 		Open();
