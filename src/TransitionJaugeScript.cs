@@ -60,10 +60,9 @@ public class TransitionJaugeScript : MonoBehaviour {
 			_jauge.alpha = Mathf.Min(1f, _jauge.alpha + Time.unscaledDeltaTime / _durationOut);
 			yield return null;
 		}
-		SceneManager.LoadScene(sceneName);
-		// The flag drops once the new scene is in.
-		yield return null;
+		// The flag drops before the new scene starts, so that its GameController can reveal it.
 		goFadeOut = false;
+		SceneManager.LoadScene(sceneName);
 	}
 
 	public bool GetGoFadeIn () {

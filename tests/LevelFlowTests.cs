@@ -240,6 +240,10 @@ public class LevelFlowTests : Kit
 		Assert.True(RunUntil(() => s.hero == null, 40));
 		Assert.Equal("level1_2", Active);
 		Assert.True(RunUntil(() => Active == "level1_3", 40));
+		Host.Step();
+		Assert.True(Jauge.GetGoFadeIn());
+		Host.RunSeconds(0.8f);
+		Assert.Equal(0f, Jauge._jauge.alpha);
 	}
 
 	[Fact]
@@ -333,6 +337,11 @@ public class LevelFlowTests : Kit
 		Assert.True(Jauge.GetGoFadeOut());
 		Assert.False(SoundScript.instance.GetIsPlaying("Level"));
 		Assert.True(RunUntil(() => Active == "chambre", 60));
+		Host.Run(2);
+		Host.Tap(KeyCode.Escape);
+		Host.Step();
+		Assert.False(GameController.echap);
+		Assert.True(RunUntil(() => Jauge._jauge.alpha == 0f, 40));
 	}
 
 	[Fact]
