@@ -1,23 +1,12 @@
 using UnityEngine;
 
 /// <summary>
-/// Creature the hero can carry (Ramassage type 0). While carried it stops moving and running.
+/// Creature the hero can carry (Ramassage type 0). When picked up it stops moving and running.
 /// </summary>
 public class StagiaireScript : MonoBehaviour
 {
-	private bool pickedUp;
-
-	void FixedUpdate()
-	{
-		if(pickedUp)
-		{
-			GetComponent<Rigidbody2D>().velocity = new Vector2(0, 0);
-		}
-	}
-
 	public void SetPickedUp(bool value)
 	{
-		pickedUp = value;
 		if(value)
 		{
 			// The last Transform carries the Animator.

@@ -153,6 +153,8 @@ public class ObjectTests : Kit
 		Host.RunSeconds(0.22f);
 		Assert.True(prison._fissures[1].activeSelf);
 		Assert.Same(r._cibleBase.transform, st2.transform.parent);
+		MoveTo(s.hero, 16f, 3f, 1);
+		Assert.True(RunUntil(() => st2.transform.position.y < 0f && st2.GetComponent<Rigidbody2D>().velocity.y == 0f, 100));
 	}
 
 	[Fact]
