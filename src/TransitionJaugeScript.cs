@@ -4,7 +4,7 @@ using System.Collections;
 
 /// <summary>
 /// Curtain between levels, kept across scenes: it covers the screen and loads the next level,
-/// then the new level reveals it again.
+/// then the new level reveals it again, or drops it at once if the level reveals itself.
 /// </summary>
 public class TransitionJaugeScript : MonoBehaviour {
 
@@ -63,6 +63,10 @@ public class TransitionJaugeScript : MonoBehaviour {
 		// The flag drops before the new scene starts, so that its GameController can reveal it.
 		goFadeOut = false;
 		SceneManager.LoadScene(sceneName);
+		// Once the new level has started: if it did not ask for the reveal, its own camera fade shows it.
+		yield return null;
+		if (!goFadeIn)
+			_jauge.alpha = 0f;
 	}
 
 	public bool GetGoFadeIn () {

@@ -247,6 +247,22 @@ public class LevelFlowTests : Kit
 	}
 
 	[Fact]
+	public void ALevelThatRevealsItselfWithTheCameraIsNotLeftUnderTheCurtain()
+	{
+		Host.RegisterScene("level4_1", () => Level.Build(4, 1));
+		Open("level3_5", 3, x => x.gc.nameNextlevel = "level4_1", level: 5);
+		MoveTo(s.hero, 23.5f, 0.1f, 1);
+		Assert.True(RunUntil(() => Active == "level4_1", 100));
+		Host.Step();
+		TransitionCamera fade = Level.current.camera.GetComponent<TransitionCamera>();
+		Assert.Equal(0f, Jauge._jauge.alpha);
+		Assert.InRange(fade._myCGBlack.alpha, 0.9f, 1f);
+		Host.RunSeconds(1.2f);
+		Assert.Equal(0f, fade._myCGBlack.alpha);
+		Assert.Equal(0f, Jauge._jauge.alpha);
+	}
+
+	[Fact]
 	public void WorldFourFlashbackAndBedroomExitsGoToTheirOwnLevels()
 	{
 		Open("level4_2", 4);
