@@ -228,6 +228,7 @@ public class AlphaScript : EnemyScript
             {
                 _timeDamage = 0f;
                 anim.SetBool("Stunned", false);
+                anim.SetBool("Depart", true);
                 _cooldownDamage = false;
                 immobile = false;
             }
@@ -489,7 +490,7 @@ public class AlphaScript : EnemyScript
             GameObject.Find("TrogogluxController").GetComponent<TrogogluxController>().DecreaseNumber();
             if (GameObject.Find("TrogogluxController").GetComponent<TrogogluxController>()._nbTrogoglux == 0)
             {
-                foreach (Transform child in Bibliotheque.bibliotheque["projectiles"].transform.GetComponentsInChildren<Transform>())
+                foreach (Transform child in Bibliotheque.bibliotheque["projectiles"].transform)
                 {
                     Destroy(child.gameObject);
 

@@ -190,8 +190,7 @@ public class BouncingShots : MonoBehaviour {
 				gameObject.layer = 16;
 				Destroy(GetComponent<Collider2D>());
 				transform.rotation = new Quaternion();
-				// Quaternion.z is a quaternion component, not an angle in degrees.
-				transform.Rotate(new Vector3(0,0,Bibliotheque.bibliotheque["level"].transform.rotation.z));
+				transform.Rotate(new Vector3(0,0,Bibliotheque.bibliotheque["level"].transform.rotation.eulerAngles.z));
 				transform.position = new Vector3(contact.point.x, contact.point.y,transform.position.z);
 
 				//Rotation de l'image

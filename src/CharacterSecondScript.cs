@@ -186,7 +186,7 @@ public class CharacterSecondScript : MonoBehaviour {
         {
             animBouche.transform.localPosition = new Vector3(0, 0, -2);
         }
-        else if (depart) {
+        if (depart) {
             maxSpeed = speedGround;
         }
 

@@ -183,11 +183,15 @@ public class CythotekScript : EnemyScript{
 	void FixedUpdate()
 	{
 		//S'il est bloqué, on fait demi tour
-		if( GetComponent<Rigidbody2D>().velocity.x < 0.5 && GetComponent<Rigidbody2D>().velocity.x > -0.5 && GetComponent<Rigidbody2D>().velocity.y < 0.5 && GetComponent<Rigidbody2D>().velocity.y > -0.5)
+		if(!immobile && !GameController.rotationNow && GetComponent<Rigidbody2D>().velocity.x < 0.5 && GetComponent<Rigidbody2D>().velocity.x > -0.5 && GetComponent<Rigidbody2D>().velocity.y < 0.5 && GetComponent<Rigidbody2D>().velocity.y > -0.5)
 		{
-			// Counts time with both velocity axes within ±0.5; the count never resets on moving,
-			// only after a turn or setImmobile.
+			// Counts time with both velocity axes within ±0.5 while free to move; moving, standing
+			// still on purpose or a level turn starts the count again.
 			timeElapsed += Time.deltaTime;
+		}
+		else
+		{
+			timeElapsed = 0;
 		}
 		if(timeElapsed > 2)
 		{

@@ -176,8 +176,11 @@ public class FollowerScript : MonoBehaviour {
                 timeStopY += Time.deltaTime;
             }
             else {
-                GetComponent<Animator>().SetBool("Dash", false);
-                blocked = false;
+                // A slide along Y out of an X block keeps its dash.
+                if(!blockX) {
+                    GetComponent<Animator>().SetBool("Dash", false);
+                    blocked = false;
+                }
                 blockY = false;
                 timeStopY = 0;
                 firstY = false;

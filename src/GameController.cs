@@ -172,7 +172,11 @@ public class GameController : MonoBehaviour
 
         if(echapOK && InputManager.instance.escapeKey && !TransitionJaugeScript.instance.GetGoFadeIn() && !echap && character.GetComponent<CharacterControllerScript>().controlOK)
         {
-            GameObject.FindGameObjectWithTag("Zone_Exit").tag = "Untagged";
+            GameObject oldExit = GameObject.FindGameObjectWithTag("Zone_Exit");
+            if(oldExit != null)
+            {
+                oldExit.tag = "Untagged";
+            }
             GameObject newSortie = Instantiate(escapeExit);
             newSortie.name = "new sortie";
 

@@ -279,7 +279,7 @@ public class GammaScript : MonoBehaviour {
 		if(_lifepoints == 0) {
 			GameObject.Find("TrogogluxController").GetComponent<TrogogluxController>().DecreaseNumber();
 			if(GameObject.Find("TrogogluxController").GetComponent<TrogogluxController>()._nbTrogoglux == 0) {
-				foreach(Transform child in Bibliotheque.bibliotheque["projectiles"].transform.GetComponentsInChildren<Transform>()) {
+				foreach(Transform child in Bibliotheque.bibliotheque["projectiles"].transform) {
 					Destroy(child.gameObject);
 				}
 			}

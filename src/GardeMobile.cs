@@ -218,9 +218,9 @@ public class GardeMobile : EnemyScript
         hitvridniX2 = Physics2D.Raycast(new Vector2(transform.position.x, transform.position.y - 0.25f), new Vector2(sens, 0), 5, whatIsvridniX);
         hitvridniX3 = Physics2D.Raycast(new Vector2(transform.position.x, transform.position.y), new Vector2(sens, 0), 5, whatIsvridniX);
 
-        Debug.DrawLine(new Vector2(transform.position.x, transform.position.y + 0.5f), new Vector2(sens * 5, transform.position.y + 0.5f), Color.blue);
-        Debug.DrawLine(new Vector2(transform.position.x, transform.position.y - 0.5f), new Vector2(sens * 5,transform.position.y-0.5f), Color.blue);
-        Debug.DrawLine(new Vector2(transform.position.x, transform.position.y  ), new Vector2(sens *5, transform.position.y ), Color.blue);
+        Debug.DrawLine(new Vector2(transform.position.x, transform.position.y + 0.25f), new Vector2(transform.position.x + sens * 5, transform.position.y + 0.25f), Color.blue);
+        Debug.DrawLine(new Vector2(transform.position.x, transform.position.y - 0.25f), new Vector2(transform.position.x + sens * 5,transform.position.y-0.25f), Color.blue);
+        Debug.DrawLine(new Vector2(transform.position.x, transform.position.y  ), new Vector2(transform.position.x + sens *5, transform.position.y ), Color.blue);
 
         if (_attack)
         {

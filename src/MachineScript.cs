@@ -226,6 +226,7 @@ public class MachineScript : MonoBehaviour {
 				_statesObjects[3].SetActive(true);
 				_trigger.SetActive(false);
 				_head.GetComponent<Machine4Head>().StartMove();
+				StartCoroutine(LaunchCoeurs());
 				break;
 			case(4):
 				Destroy(_head);

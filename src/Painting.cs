@@ -99,9 +99,9 @@ public class Painting : MonoBehaviour{
             StartCoroutine(SetLine(0.0f));
         }
 
-        // One vertex is added per frame, at most. Each point is jittered by up to 0.1 on x and y.
-        // Reading playerPositions[k] needs k to stay below the recorded count.
-        if (start && peintureOK)
+        // One vertex is added per frame, at most, and only for a recorded position not yet drawn.
+        // Each point is jittered by up to 0.1 on x and y.
+        if (start && peintureOK && k < playerPositions.Count)
         {
             lineRenderer.SetVertexCount(lengthOfLineRenderer + i);
             Vector3 pos = (Vector3)playerPositions[k];

@@ -74,6 +74,7 @@ public class Ramassage : MonoBehaviour
 			// With _timeEscape at zero the creature is only released by the holding zone.
 			if (_timeEscape != 0) {
 				StartCoroutine (CooldownRelease ());
+				StartCoroutine (Escape (other.GetComponent<CharacterControllerScript> ()));
 			}
 		}
 	}
@@ -97,5 +98,29 @@ public class Ramassage : MonoBehaviour
 		_justPicked = false;
 		transform.position = new Vector3 (transform.position.x, transform.position.y, valueZ);
 		yield return new WaitForSeconds (0.2f);
+	}
+
+	/// <summary>
+	/// As CooldownRelease lets go of a creature that was not deposited meanwhile (PrisonZone turns
+	/// its colliders back on), the carrier's hands are freed and the creature falls and collides
+	/// again; 0.2 s later it can be picked again, on a new touch.
+	/// </summary>
+	IEnumerator Escape(CharacterControllerScript carrier)
+	{
+		yield return new WaitForSeconds (_timeEscape);
+		if (!GetComponent<Collider2D> ().enabled) {
+			carrier.SetIsPicking (false);
+			GetComponent<Rigidbody2D> ().gravityScale = 1;
+			foreach (Collider2D collider in GetComponents<Collider2D>()) {
+				collider.enabled = true;
+			}
+			if (_type == 0) {
+				foreach (Collider2D collider in _body.GetComponents<Collider2D>()) {
+					collider.enabled = true;
+				}
+			}
+			yield return new WaitForSeconds (0.2f);
+			_canPick = true;
+		}
 	}
 }

@@ -204,6 +204,9 @@ public class RotationController : MonoBehaviour
 
 				worldEnemy = Bibliotheque.bibliotheque["rouxbots"];
 				break;
+			case 6 :
+				movings = Bibliotheque.bibliotheque["movings"];
+				break;
 		}
 		
 		if(GameObject.Find("Trogogluxes") != null)
@@ -328,15 +331,16 @@ public class RotationController : MonoBehaviour
 							else
 							{
 								child.transform.RotateAround(new Vector3(0, 0,0), Vector3.forward, -(angInter1 - angInter2));
+							}
 
-								if(gameControllerScript.numMonde == 1)
-								{
-									child.GetComponent<HoopScript>().setImmobile(true);
-								}
-								if(gameControllerScript.numMonde == 5)
-								{
-									child.GetComponent<RouxbotScript>().setImmobile(true);
-								}
+							if(gameControllerScript.numMonde == 1)
+							{
+								child.GetComponent<HoopScript>().setImmobile(true);
+							}
+							// A robot removing itself after exploding has no script left.
+							if(gameControllerScript.numMonde == 5 && child.GetComponent<RouxbotScript>() != null)
+							{
+								child.GetComponent<RouxbotScript>().setImmobile(true);
 							}
 						}
 						
@@ -841,11 +845,11 @@ public class RotationController : MonoBehaviour
         {
 	        foreach(GameObject bump in bumpers)
 	        {
-	        	if(bump.name != "catapult(clone)")
+	        	if(bump.name != "catapult(Clone)")
 	        	{
 					bumpersScript = bump.GetComponent<CatapulteScript>();
 					// Bumper state cycles 1..4 by one per turn regardless of direction or half
-					// turns; objects named "catapult(clone)" keep their state.
+					// turns; objects named "catapult(Clone)" keep their state.
 					if(bumpersScript.state == 4)
 					{
 						bumpersScript.state = 1;
@@ -890,9 +894,9 @@ public class RotationController : MonoBehaviour
 		}
 		
 		// Snaps the lerp target to an exact quarter turn so the 89.9-degree steps do not drift
-		// over several turns, e.g. 270.1 becomes -90. eulerAngles.z lies in 0 to 360, so the lower
-		// bound of -30 never matters and angles from 330 to 360 are not snapped.
-		if(nextRotation.eulerAngles.z > -30 && nextRotation.eulerAngles.z < 30)
+		// over several turns, e.g. 270.1 becomes -90 and 359.9 becomes 0 (eulerAngles.z lies in
+		// 0 to 360).
+		if(nextRotation.eulerAngles.z < 30 || nextRotation.eulerAngles.z > 330)
         {
             nextRotation.eulerAngles = new Vector3(0, 0, 0);
         }
@@ -1104,6 +1108,11 @@ public class RotationController : MonoBehaviour
 		    {
 				foreach (Transform child in worldEnemy.transform)
 				{
+				    // An exploded robot has no body left and is on its way out.
+				    if(child.GetComponent<Rigidbody2D>() == null)
+				    {
+				        continue;
+				    }
 				    child.GetComponent<Rigidbody2D>().AddForce(new Vector2(-50, 0));
 				    child.GetComponent<RouxbotScript>().setImmobile(false);
 				    child.transform.rotation = new Quaternion();

@@ -88,9 +88,9 @@ public class RouxbotScript : EnemyScript
 
 	void FixedUpdate()
 	{
-		if(GameController.rotationNow)
+		if(GameController.rotationNow && !_exploded)
 		{
-			// Robots are frozen while the level rotates.
+			// Robots are frozen while the level rotates; an exploded one has no body left.
 			GetComponent<Rigidbody2D>().velocity = new Vector2(0, 0);
 		}
 		else if(!_exploded)

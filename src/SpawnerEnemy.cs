@@ -82,7 +82,7 @@ public class SpawnerEnemy : MonoBehaviour
             newEnemy1.GetComponent<RouxbotScript>().maxSpeed = 2f;
         }
 
-        if (!GameController.end)
+        if (!delay && !GameController.end)
         {
             StartCoroutine(FXSpawn());
         }
@@ -109,14 +109,18 @@ public class SpawnerEnemy : MonoBehaviour
 
     }
 	/// <summary>
-	/// Single extra wave after 0.8 seconds, skipped at the 50-clone cap; type and num are not read.
+	/// Single extra wave after 0.8 seconds, skipped at the 50-clone cap, with the warning effect
+	/// during the wait; type and num are not read.
 	/// </summary>
 	IEnumerator SpawnDelayed(int type, int num)
 	{
+        foreach (Spawner spawner in tabSpawn)
+        {
+            StartCoroutine(spawner.launchSpawn());
+        }
 		yield return new WaitForSeconds(0.8f);
         if (_parentClones.transform.childCount < 50)
         {
-            StartCoroutine(FXSpawn());
             StartCoroutine(SpawnEnemy(false, true));
         }
 	

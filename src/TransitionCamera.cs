@@ -132,6 +132,10 @@ public class TransitionCamera : MonoBehaviour
 		_pause = pause;
 
 		_transitionVortex = vortex;
+		// Each transition's swirl starts again from the first step.
+		i = 0;
+		valeur = 2f;
+		multi = 1f;
 
 		if (fadein)
 		{

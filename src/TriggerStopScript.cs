@@ -142,7 +142,7 @@ public class TriggerStopScript : MonoBehaviour
 				float _maxSpeed=other.transform.parent.gameObject.GetComponent<RouxbotScript>().maxSpeed;
 				other.transform.parent.gameObject.GetComponent<RouxbotScript>().setImmobile(true);
 				if (_restart)
-				{StartCoroutine(RestartHoop(other.transform.parent.gameObject,_sens,_maxSpeed));}
+				{StartCoroutine(RestartRouxbot(other.transform.parent.gameObject,_sens,_maxSpeed));}
 			}
 		}
 		if (other.name=="Brain")
@@ -192,6 +192,20 @@ public class TriggerStopScript : MonoBehaviour
 		// with scale 1 moves at -1, so it flips.
 		if (((-sens==-1 && cible.transform.localScale.x==1f)||-sens==1 && cible.transform.localScale.x==-1f))
 		{cible.GetComponent<HoopScript>().Flip(true);}
+	}
+
+	IEnumerator RestartRouxbot(GameObject cible,int sens,float speed)
+	{
+		yield return new WaitForSeconds(0.5f);
+		if (cible.GetComponent<RouxbotScript>().getImmobile())
+		{
+			cible.GetComponent<RouxbotScript>().setImmobile(false);
+			cible.GetComponent<RouxbotScript>().anim.SetBool("Depart",true);
+			cible.GetComponent<RouxbotScript>().Move(-sens,speed);
+		}
+		yield return new WaitForSeconds(0.05f);
+		if (((-sens==-1 && cible.transform.localScale.x==1f)||-sens==1 && cible.transform.localScale.x==-1f))
+		{cible.GetComponent<RouxbotScript>().Flip(true);}
 	}
 
 	IEnumerator RestartCythotek(GameObject cible,int sens,float speed)

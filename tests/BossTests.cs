@@ -276,6 +276,17 @@ public class BossTests : Kit
 	}
 
 	[Fact]
+	public void TheSwitchTakesTheRetreatedMachineToStateThreeWhereHeartsCome()
+	{
+		Machine k = BuildMachine(2, true);
+		Assert.True(RunUntil(() => k.startCS.activeSelf, 200));
+		SwitchController.TurnSwitch("changeStateMachine", true);
+		Host.Step();
+		Assert.Equal(3, k.m._state);
+		Assert.True(RunUntil(() => GameObject.Find("Coeur(Clone)") != null, 800));
+	}
+
+	[Fact]
 	public void AHeartInsideACibleCoeurStopsSteeringAndAWallDestroysIt()
 	{
 		Machine k = BuildMachine(3, true);
@@ -533,6 +544,28 @@ public class BossTests : Kit
 		GameObject alpha = a.gameObject;
 		Host.RunSeconds(1.05f);
 		Assert.True(alpha == null);
+	}
+
+	[Fact]
+	public void AShotLodgedInATurnedLevelFacesAwayFromTheWall()
+	{
+		GameObject shot = null;
+		Level.Scene s = Load(sc =>
+		{
+			Wall("MurA", 14f, 4f, 3f);
+			Wall("MurB", 17f, 4f, 3f);
+			shot = Level.Obj("Tir", null, 15.5f, 4f);
+			Body(shot, RigidbodyType2D.Dynamic, 0f);
+			Level.Box(shot, 0.2f, 0.2f);
+			shot.AddComponent<BouncingShots>();
+			O("Visuel", shot, 15.5f, 4f).AddComponent<Animator>();
+		});
+		s.hero.GetComponent<Rigidbody2D>().gravityScale = 0f;
+		s.level.transform.rotation = Quaternion.Euler(0f, 0f, 90f);
+		BouncingShots b = shot.GetComponent<BouncingShots>();
+		b.SetDirection(new Vector2(-5f, 0f));
+		Assert.True(RunUntil(() => b.GetIsPlanted(), 300));
+		Assert.Equal(90f, shot.transform.eulerAngles.z, 1);
 	}
 
 	static AlphaScript Alpha(Level.Scene s)

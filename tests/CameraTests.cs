@@ -70,6 +70,10 @@ public class CameraTests : Kit
 		Host.Run(3);
 		Assert.False(mark.activeSelf);
 		Assert.True(RunUntil(() => vortex.angle == 0f, 100));
+
+		tc.TransitionFadeIn(1, false, 1, true);
+		Host.Step();
+		Assert.Equal(2f, vortex.angle, 4);
 	}
 
 	[Fact]

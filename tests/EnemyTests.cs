@@ -188,6 +188,22 @@ public class EnemyTests : Kit
 		Assert.Equal(0f, c.transform.eulerAngles.z);
 	}
 
+	[Fact]
+	public void CythotekStuckTimeStartsOverWhenItMovesAndHoldsDuringALevelTurn()
+	{
+		CythotekScript d = null;
+		Load(s => d = Walker<CythotekScript>("CythotekD", 6f, 0f, 1, 0f));
+		Host.RunSeconds(1.5f);
+		d.Move(1, 2f);
+		Host.RunSeconds(0.5f);
+		d.Move(1, 0f);
+		Host.RunSeconds(1.5f);
+		GameController.rotationNow = true;
+		Host.RunSeconds(2.5f);
+		Assert.Equal(0f, d.transform.eulerAngles.z);
+		Assert.Equal(1, d.sens);
+	}
+
 	// A Rouxbot: body tagged "Rouxbot", button on top, two lasers, T[4] a sprite, ground check, T[last] sprite.
 	static RouxbotScript Rouxbot(float x, float y, int sens, float speed)
 	{

@@ -377,6 +377,8 @@ public class LevelFlowTests : Kit
 		Assert.False(GameController.echap);
 		Assert.Equal("Zone_Exit", s.exit.tag);
 		s.gc.echapOK = true;
+		// It also opens where no exit is tagged.
+		s.exit.tag = "Untagged";
 		Host.Tap(KeyCode.Escape);
 		Host.Step();
 		Assert.True(GameController.echap);
@@ -400,17 +402,17 @@ public class LevelFlowTests : Kit
 
 	RotationController rotation;
 
-	void OpenTurning(Action<Level.Scene, GameObject> extra, int frames = 50)
+	void OpenTurning(Action<Level.Scene, GameObject> extra, int frames = 50, int monde = 3)
 	{
-		Open("level3_2", 3, frames: frames, extra: x =>
+		Open("level" + monde + "_2", monde, frames: frames, extra: x =>
 		{
 			GameObject controller = Level.Obj("RotationController");
 			rotation = controller.AddComponent<RotationController>();
 			rotation.prefabCaillou = Level.Obj("Caillou");
 			Host.RegisterResource("Prefabs/FX/caillou", rotation.prefabCaillou);
 			Host.RegisterResource("Prefabs/FX/sphereRot_ramassage", Level.Obj("Explosion"));
-			x.bibliotheque._keys = x.bibliotheque._keys.Concat(new[] { "rotationController", "cythoteks", "enemy2" }).ToArray();
-			x.bibliotheque._objets = x.bibliotheque._objets.Concat(new[] { controller, Level.Obj("Cythoteks"), null }).ToArray();
+			x.bibliotheque._keys = x.bibliotheque._keys.Concat(new[] { "rotationController", "cythoteks", "enemy2", "movings" }).ToArray();
+			x.bibliotheque._objets = x.bibliotheque._objets.Concat(new[] { controller, Level.Obj("Cythoteks"), null, Level.Obj("Movings") }).ToArray();
 			x.hero.GetComponent<Rigidbody2D>().interpolation = RigidbodyInterpolation2D.Interpolate;
 			x.death.SetActive(false);
 			extra(x, Level.Obj("Rotations", x.level));
@@ -451,6 +453,17 @@ public class LevelFlowTests : Kit
 		Assert.True(s.chara.controlOK);
 		Assert.False(ball.activeSelf);
 		Assert.True(other.activeSelf);
+	}
+
+	[Fact]
+	public void ATurnInWorldSixEndsOnAQuarterTurn()
+	{
+		GameObject ball = null;
+		OpenTurning((x, r) => ball = Ball(r, 1, 0), monde: 6);
+		Touch(ball);
+		Assert.True(RunUntil(() => !GameController.rotationNow, 40));
+		Assert.Equal(270f, s.level.transform.eulerAngles.z, 1);
+		Assert.Equal(1, rotation.GetRotationState());
 	}
 
 	[Fact]
@@ -591,6 +604,23 @@ public class LevelFlowTests : Kit
 		Assert.Equal(-1, g.sens);
 		Assert.Equal(2f, g.maxSpeed);
 		Assert.Equal(-1f, garde.transform.localScale.x);
+
+		GameObject robot = Level.Obj("Rouxbot", null, 30f, 8f);
+		robot.AddComponent<Rigidbody2D>().gravityScale = 0f;
+		GameObject corps = Level.Obj("Corps", robot, 30f, 8f, "Rouxbot");
+		Level.Box(corps, 0.5f, 0.5f, true);
+		RouxbotScript r = robot.AddComponent<RouxbotScript>();
+		r.enabled = false;
+		r.anim = corps.AddComponent<Animator>();
+		r.sens = 1;
+		Zone<TriggerStopScript>(50f, 8f).GetComponent<TriggerStopScript>()._restart = true;
+		MoveTo(robot, 50f, 8f, 1);
+		Assert.True(r.getImmobile());
+		Host.RunSeconds(0.6f);
+		Assert.False(r.getImmobile());
+		Assert.True(r.anim.GetBool("Depart"));
+		Assert.Equal(-1, r.sens);
+		Assert.Equal(-1f, robot.transform.localScale.x);
 	}
 
 	[Fact]

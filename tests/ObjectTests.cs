@@ -114,6 +114,7 @@ public class ObjectTests : Kit
 			r._cibleRamassage = cible;
 			r._cibleBase = O("Base", null, 0f, 0f);
 			r._body = corps;
+			r._timeEscape = 0.3f;
 
 			prison = O("Prison", null, 12f, 3f, 1f, 1f).AddComponent<PrisonZone>();
 			prison._nbStagiaires = 3;
@@ -142,6 +143,15 @@ public class ObjectTests : Kit
 		Assert.False(st2.GetComponent<Collider2D>().enabled);
 		Assert.False(r._body.GetComponent<Collider2D>().enabled);
 		Assert.True(ca.GetBool("Caught"));
+		Host.RunSeconds(0.32f);
+		Assert.False(s.chara.GetIsPicking());
+		Assert.Same(r._cibleBase.transform, st2.transform.parent);
+		Assert.Equal(1f, st2.GetComponent<Rigidbody2D>().gravityScale);
+		Assert.True(st2.GetComponent<Collider2D>().enabled && r._body.GetComponent<Collider2D>().enabled);
+		r._timeEscape = 0f;
+		MoveTo(s.hero, 8f, 2.5f, 15);
+		MoveTo(s.hero, st2.transform.position.x - 0.45f, st2.transform.position.y, 2);
+		Assert.True(s.chara.GetIsPicking());
 		Host.RunSeconds(0.25f);
 		MoveTo(s.hero, 12f, 3f, 2);
 		Assert.False(s.chara.GetIsPicking());
@@ -211,6 +221,9 @@ public class ObjectTests : Kit
 		Assert.InRange(line.positionCount - n, 9, 11);
 		Vector3 a = line.GetPosition(n), b = line.GetPosition(n + 1);
 		Assert.True(b.x > a.x);
+		s.chara.SetDepart(false);
+		Host.Run(6);
+		Assert.True(line.GetPosition(line.positionCount - 1).x > 1f);
 
 		SwitchController.TurnSwitch("stopPaint", true);
 		Host.Step();

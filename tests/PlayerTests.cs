@@ -169,6 +169,23 @@ public class PlayerTests : Kit
 	}
 
 	[Fact]
+	public void ADialogHeroRunningOnTheGroundTakesANewGroundSpeed()
+	{
+		CharacterSecondScript second = null;
+		Open(x =>
+		{
+			second = Flashback(x);
+			second.IsDialog = true;
+			second.Bouche = x.hero.transform.Find("Bouche").gameObject;
+		});
+		second.speedDirection = 1;
+		Host.Run(3);
+		second.SetSpeedGround(3f);
+		Host.Run(2);
+		Assert.Equal(3f, Rb.velocity.x, 3);
+	}
+
+	[Fact]
 	public void InvincibilityLastsFiveSecondsAndTheLightFadesAfterItsTime()
 	{
 		Open();
