@@ -237,7 +237,7 @@ public class BossTests : Kit
 		Assert.Equal(7f, rb.mass);
 	}
 
-	// SLIPS 3: every close point the head and Gamma reach lies on the circle of radius _distance.
+	// Every close point the head and Gamma reach lies on the circle of radius _distance.
 	[Fact]
 	public void CloseMovesOfTheHeadAndOfGammaStayOnTheirCircle()
 	{
@@ -439,7 +439,7 @@ public class BossTests : Kit
 		Assert.True(RunUntil(() => Dead(s), 100));
 	}
 
-	// SLIPS 2: a crate moving fast to the left hurts Toutou like one moving right; a slow one does not.
+	// A crate moving fast to the left hurts Toutou like one moving right; a slow one does not.
 	[Fact]
 	public void OnlyAFastCrateHurtsToutouWhicheverWayItMoves()
 	{

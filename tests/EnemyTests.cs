@@ -71,7 +71,6 @@ public class EnemyTests : Kit
 		return Level.Solid("Mur", s.level, x, 1f, 1f, 4f, Level.WallLayer);
 	}
 
-	// J24
 	[Fact]
 	public void PatrolGuardWalksTurnsAtTheWallAndStandsTwoSecondsAfterFiveSecondsOfWalking()
 	{
@@ -161,7 +160,6 @@ public class EnemyTests : Kit
 		Assert.Equal(-2f, g.GetComponent<Rigidbody2D>().velocity.x);
 	}
 
-	// J25
 	[Fact]
 	public void CythotekTurnsAtWallsRunsFasterOnAnEnemyAndTiltsAndTurnsWhenStuck()
 	{
@@ -228,7 +226,6 @@ public class EnemyTests : Kit
 		return r;
 	}
 
-	// J26
 	[Fact]
 	public void SpawnersWarnThenReleaseOneRouxbotEachEveryThreeSecondsUntilTheLevelEnds()
 	{
@@ -344,7 +341,6 @@ public class EnemyTests : Kit
 		return g;
 	}
 
-	// J27
 	[Fact]
 	public void GhostReplaysTheHerosPathHalfASecondLateAndKillsHimWhenTheyMeet()
 	{
@@ -389,7 +385,6 @@ public class EnemyTests : Kit
 		Assert.False(GC.getCharaIsDead());
 	}
 
-	// J28
 	[Fact]
 	public void APlantFilesItselfByItsRotationAndKillsTheHeroRunningIntoIt()
 	{
@@ -423,7 +418,6 @@ public class EnemyTests : Kit
 		return p;
 	}
 
-	// J29
 	[Fact]
 	public void AProjectileFliesStraightAndKillsThePlayerItHits()
 	{
@@ -461,7 +455,6 @@ public class EnemyTests : Kit
 		Assert.True(first == null);
 	}
 
-	// J30
 	[Fact]
 	public void TheMegamolonsBodyKillsTheHeroItWalksInto()
 	{
@@ -488,7 +481,6 @@ public class EnemyTests : Kit
 		return f;
 	}
 
-	// J31
 	[Fact]
 	public void NaqqPatternShowsItsLancesThenFiresThemAlongTheirRotationIntoWallsAndTheAncestor()
 	{
@@ -575,7 +567,6 @@ public class EnemyTests : Kit
 		Assert.True(Anim(naqqs[2]).GetBool("PrepareLaunch"));
 	}
 
-	// J32
 	[Fact]
 	public void MissileSwitchFiresEveryLauncherOnceAndAStaleSwitchIsClearedAtStart()
 	{

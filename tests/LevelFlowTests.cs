@@ -43,7 +43,7 @@ public class LevelFlowTests : Kit
 		Host.Step();
 	}
 
-	// ---- J4 level start ----
+	// ---- level start ----
 
 	[Fact]
 	public void LevelStartSavesTheLevelAppliesTheLanguageAndRevealsTheGauge()
@@ -121,7 +121,7 @@ public class LevelFlowTests : Kit
 		Assert.Equal(new Vector3(10f, 3f, -10f), s.camera.transform.position);
 	}
 
-	// ---- J5 death ----
+	// ---- death ----
 
 	[Fact]
 	public void HeroFallingIntoTheVoidDiesAndTheLevelReloadsWithAQuickFade()
@@ -221,7 +221,7 @@ public class LevelFlowTests : Kit
 		Assert.True(RunUntil(() => Active == "level1_3", 100));
 	}
 
-	// ---- J6 exit ----
+	// ---- exit ----
 
 	[Fact]
 	public void HeroEnteringTheExitShrinksIntoItAndTheNextLevelLoads()
@@ -326,7 +326,7 @@ public class LevelFlowTests : Kit
 		Assert.Equal(2, s.gc.GetTypeEnd());
 	}
 
-	// ---- J7 Escape ----
+	// ---- Escape ----
 
 	[Fact]
 	public void EscapeOpensAPortalOnTheHeroAndReturnsToTheBedroom()
@@ -398,7 +398,7 @@ public class LevelFlowTests : Kit
 		Assert.Equal(new[] { "level1_2", "chambre" }, loads);
 	}
 
-	// ---- J8 level turns ----
+	// ---- level turns ----
 
 	RotationController rotation;
 
@@ -506,7 +506,7 @@ public class LevelFlowTests : Kit
 		Assert.Equal(2, rotation.GetRotationState());
 	}
 
-	// ---- J9 launch zones ----
+	// ---- launch zones ----
 
 	[Fact]
 	public void LaunchZonesJumpDashAndDropTheHeroAndTheStartDivesIt()
@@ -553,7 +553,7 @@ public class LevelFlowTests : Kit
 		Assert.Equal(0f, Rb.gravityScale);
 	}
 
-	// ---- J10 stop, turn, control and time zones ----
+	// ---- stop, turn, control and time zones ----
 
 	[Fact]
 	public void AStopZoneFreezesTheHeroUntilItLeavesUnlessItBlocks()
@@ -650,7 +650,7 @@ public class LevelFlowTests : Kit
 		Assert.Equal(0.25f, Time.timeScale);
 	}
 
-	// ---- J11 teleports ----
+	// ---- teleports ----
 
 	[Fact]
 	public void PortalsMoveLivingsOncePerSecondAndTriggersMoveTargets()
