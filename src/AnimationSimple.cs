@@ -17,7 +17,7 @@ public class AnimationSimple : MonoBehaviour {
 	
 	void FixedUpdate () 
 	{
-		grounded = Physics2D.OverlapCircle(new Vector2(groundCheck.position.x, groundCheck.position.y), 0.15f, (int)whatIsGround);
+		grounded = Physics2D.OverlapCircle(new Vector2(groundCheck.position.x, groundCheck.position.y), 0.15f, whatIsGround);
 		anim.SetBool("Ground", grounded);
 		// Vertical speed is truncated toward zero, so speeds between -1 and 1 read as 0.
 		anim.SetInteger("EtatSaut", (int)GetComponent<Rigidbody2D>().velocity.y);

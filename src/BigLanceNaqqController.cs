@@ -40,7 +40,7 @@ public class BigLanceNaqqController : MonoBehaviour
     {
         foreach (GameObject myObject in _patterns[value]._myArray)
         {
-            lance_clone = Instantiate(lance_prefab, myObject.transform.position, myObject.transform.rotation) as GameObject;          
+            lance_clone = Instantiate(lance_prefab, myObject.transform.position, myObject.transform.rotation);          
             // Parenting to the placeholder's parent keeps the lance in the same local space as the
             // placeholder.
             lance_clone.transform.parent = myObject.transform.parent;

@@ -154,7 +154,7 @@ public class FollowerScript : MonoBehaviour {
                     blocked = true;
                     blockX = true;
                     if(!firstX) {
-                        if(((Vector2)leader.position).y - ((Vector2)transform.position).y > 0) {
+                        if(leader.position.y - transform.position.y > 0) {
                             sensY = 1;
                         }
                         else {
@@ -196,7 +196,7 @@ public class FollowerScript : MonoBehaviour {
                     blocked = true;
                     blockY = true;
                     if(!firstY) {
-                        if(((Vector2)leader.position).x - ((Vector2)transform.position).x > 0) {
+                        if(leader.position.x - transform.position.x > 0) {
                             sensX = 1;
                         }
                         else {

@@ -343,7 +343,7 @@ public class GardeMobile : EnemyScript
         }
 
         // Spawned 0.5 above the guard and 5 further on z.
-        GameObject lanceClone = Instantiate(_lance, new Vector3(transform.position.x, transform.position.y+0.5f, transform.position.z + 5), transform.rotation) as GameObject;
+        GameObject lanceClone = Instantiate(_lance, new Vector3(transform.position.x, transform.position.y+0.5f, transform.position.z + 5), transform.rotation);
         lanceClone.transform.localScale = new Vector3(1f, 1, 1);
         RotateImage(cible, lanceClone, angle);
         lanceClone.GetComponent<Rigidbody2D>().gravityScale = 1;

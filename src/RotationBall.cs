@@ -24,7 +24,7 @@ public class RotationBall : MonoBehaviour
 			// Interpolation is dropped, presumably so the body is not smoothed across the level
 			// rotation.
 			other.GetComponent<Rigidbody2D>().interpolation = RigidbodyInterpolation2D.None;
-			GameObject goWayToExplode = (GameObject) Instantiate (prefabExplode, new Vector3 (transform.position.x, transform.position.y, 0), transform.rotation);
+			GameObject goWayToExplode = Instantiate (prefabExplode, new Vector3 (transform.position.x, transform.position.y, 0), transform.rotation);
 			// Parented two levels up so the effect follows the rotating level, not the hidden orb.
 			goWayToExplode.transform.parent = transform.parent.parent;
 			StartCoroutine (DestroyFX (goWayToExplode, 2f));
