@@ -365,19 +365,19 @@ public class CharacterControllerScript : MonoBehaviour
 
 			//Back Dash
 			if (backdash) {
-				// i counts fixed steps of the backdash. Ghosts spawn at i = 3, 6, 9, 12, 15, and i
-				// - (i - j) always equals j, so j runs 0..4. That gives five ghosts, matching the
-				// size of fantome; prefabBackdash and prefabBackdashInv need at least five
-				// entries. The dash ends at i = 16.
+				// i counts fixed steps of the backdash. Ghosts spawn at i = 3, 6, 9, 12, 15, so j
+				// runs 0..4. That gives five ghosts, matching the size of fantome;
+				// prefabBackdash and prefabBackdashInv need at least five entries. The dash ends
+				// at i = 16.
 				i++;
 				if (i % 3 == 0 && !isEnded && i < 16) {
 					if (!_vilbel || (_vilbel && tag == "Doppelganger")) {
 						if (transform.localScale.x == 1)
-							fantome [i - (i - j)] = Instantiate (prefabBackdash [i - (i - j)], new Vector3 (transform.position.x, transform.position.y, 5), transform.rotation);
+							fantome [j] = Instantiate (prefabBackdash [j], new Vector3 (transform.position.x, transform.position.y, 5), transform.rotation);
 						else if (transform.localScale.x == -1)
-							fantome [i - (i - j)] = Instantiate (prefabBackdashInv [i - (i - j)], new Vector3 (transform.position.x, transform.position.y, 5), transform.rotation);
-						fantome [i - (i - j)].transform.parent = transform.parent;
-						StartCoroutine (DestroyFantomes (fantome [i - (i - j)]));
+							fantome [j] = Instantiate (prefabBackdashInv [j], new Vector3 (transform.position.x, transform.position.y, 5), transform.rotation);
+						fantome [j].transform.parent = transform.parent;
+						StartCoroutine (DestroyFantomes (fantome [j]));
 						j++;
 					}
 				}
@@ -497,7 +497,7 @@ public class CharacterControllerScript : MonoBehaviour
 							soundScript.PlaySound ("changeArrow",-1f, 0);
 						}
 						if (!isGone) {
-							if (transform.transform.localScale.x == 1f)
+							if (transform.localScale.x == 1f)
 								Flip ();
 							immobile = false;
 							StartRun();
@@ -527,7 +527,7 @@ public class CharacterControllerScript : MonoBehaviour
 							soundScript.PlaySound ("changeArrow", -1f,0);
 						}
 						if (!isGone) {
-                            if (transform.transform.localScale.x == -1f)
+                            if (transform.localScale.x == -1f)
                                 Flip();
 							immobile = false;
 							StartRun();

@@ -437,7 +437,7 @@ public class CharacterSecondScript : MonoBehaviour {
                         {
                             // Standing still: face left only if currently facing right, then start
                             // running.
-                            if (transform.transform.localScale.x == 1.0f)
+                            if (transform.localScale.x == 1.0f)
                             {
                                 Flip();
                             }
@@ -461,7 +461,7 @@ public class CharacterSecondScript : MonoBehaviour {
                         soundScript.PlaySound("changeArrow", -1, 0);
                         if (!isGone)
                         {
-                            if (transform.transform.localScale.x == -1.0f)
+                            if (transform.localScale.x == -1.0f)
                             {
                                 Flip();
                             }

@@ -283,8 +283,7 @@ public class GammaScript : MonoBehaviour {
 					Destroy(child.gameObject);
 				}
 			}
-			Collider2D[] aColliders = GetComponents<Collider2D>();
-			foreach(Collider2D col in aColliders) {
+			foreach(Collider2D col in GetComponents<Collider2D>()) {
 				col.enabled = false;
 			}
 			if(GetComponent<LaunchCutscene>() != null)
