@@ -138,7 +138,7 @@ public class GardeImmobile : MonoBehaviour
     private void CalculateAngle(Vector2 velocity, GameObject cible)
     {
 
-        float angle = 0;
+        float forcelancer = 0;
         float v = Mathf.Abs(velocity.y);
         float u = Mathf.Abs(velocity.x);
         float d = Mathf.Sqrt(Mathf.Pow(v, 2) + Mathf.Pow(u, 2));
@@ -150,10 +150,10 @@ public class GardeImmobile : MonoBehaviour
         _cible = new Vector2(velocity.x + cible.GetComponent<CharacterControllerScript>().getSpeedDirection(), velocity.y);
 
         {
-            angle = _forceLancer1;
+            forcelancer = _forceLancer1;
         }
 
-        LaunchLance(_cible, alpha, angle, 0, this.gameObject);
+        LaunchLance(_cible, alpha, forcelancer, 0, this.gameObject);
 
 
     }
