@@ -53,7 +53,7 @@ public class DoubleCameraScript : MonoBehaviour {
             {
                 // Snaps to exactly 0.5 since the steps can overshoot the limit; the divider is
                 // shown only after the split completes.
-                _camera.rect = new Rect(0f, 0f, 0.5f, 1.07f);
+                _camera.rect = new Rect(0f, 0f, _lowLimit, 1.07f);
                 _trait.enabled = true;
                 _typeCam = 0;
             }
@@ -67,7 +67,7 @@ public class DoubleCameraScript : MonoBehaviour {
             }
             else
             {
-                _camera.rect = new Rect(0f, 0f, 1f, 1.07f);
+                _camera.rect = new Rect(0f, 0f, _highLimit, 1.07f);
                 _typeCam = 0;
             }
         }
