@@ -184,7 +184,7 @@ public class BossBrain : MonoBehaviour
         // For example, the vector (1, 1) gives hyp √2 and an angle of 45 degrees, so the rotation
         // is 90 - 45 = 45 degrees.
         float hyp = Mathf.Sqrt(Mathf.Pow(opp, 2) + Mathf.Pow(adj, 2));
-        float angle = 57.29578f * Mathf.Asin(adj/hyp);
+        float angle = Mathf.Rad2Deg * Mathf.Asin(adj/hyp);
 
         if (velocity.x < 0 && velocity.y >= 0)
         {
