@@ -10,11 +10,11 @@ public class TriggerTurnScript : MonoBehaviour
 		GetComponent<Collider2D>().enabled=false;
 	}
 
-	void Turn(Transform transform){
-		Vector3 _scale = transform.localScale;
+	void Turn(Transform npc){
+		Vector3 _scale = npc.localScale;
 		// Negating x mirrors the object, e.g. 1 becomes -1.
 		_scale.x *= -1;
-		transform.localScale = _scale;
+		npc.localScale = _scale;
 	}
 
 }
